@@ -84,12 +84,12 @@ namespace PelreNia.SystemIO
                 // name as a run of null-terminated strings.
                 fileBytesReturned = GetPrivateProfileString(0, "", "", buffer, bufferAllocationSize, path);
             }
-            while (bufferAllocationSize - 2 < fileBytesReturned);
+            while (bufferAllocationSize - 2 <= fileBytesReturned);
 
             // The count excludes the list's final terminator. Dropping one more byte removes the
             // last name's own terminator, and RemoveEmptyEntries discards any leftover empty
-            // pieces. ASCII decoding turns bytes above 127 into '?'.
-            string resultChain = System.Text.Encoding.ASCII.GetString(buffer, 0, (int)fileBytesReturned - (fileBytesReturned > 0 ? 1 : 0));
+            // pieces.
+            string resultChain = System.Text.Encoding.Default.GetString(buffer, 0, (int)fileBytesReturned - (fileBytesReturned > 0 ? 1 : 0));
 
 
             return new List<string>(resultChain.Split("\0".ToCharArray(), StringSplitOptions.RemoveEmptyEntries));
@@ -111,9 +111,9 @@ namespace PelreNia.SystemIO
                 // A key of 0 marshals as null, which lists every key name in the section.
                 fileBytesReturned = GetPrivateProfileString(section, 0, "", buffer, bufferAllocationSize, path);
             }
-            while (bufferAllocationSize - 2 < fileBytesReturned);
+            while (bufferAllocationSize - 2 <= fileBytesReturned);
 
-            string resultChain = System.Text.Encoding.ASCII.GetString(buffer, 0, (int)fileBytesReturned - (fileBytesReturned > 0 ? 1 : 0));
+            string resultChain = System.Text.Encoding.Default.GetString(buffer, 0, (int)fileBytesReturned - (fileBytesReturned > 0 ? 1 : 0));
 
 
             return new List<string>(resultChain.Split("\0".ToCharArray(), StringSplitOptions.RemoveEmptyEntries));

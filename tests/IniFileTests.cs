@@ -63,5 +63,33 @@ namespace PelreNia.SystemIO.Tests
             Assert.Equal("v", ini.IniReadValue("A", "x"));
             Assert.Equal(new string('v', 254), ini.IniReadValue("A", "y"));
         }
+
+        [Fact]
+        public void GetSectionsAndKeys_ListLongListsWhole()
+        {
+            IniFile ini = NewIni();
+            string[] keys = new string[100];
+            for (int i = 0; i < 100; i++)
+            {
+                keys[i] = new string('k', 40) + i;
+                ini.IniWriteValue("A", keys[i], "1");
+                if (i < 30)
+                {
+                    ini.IniWriteValue("Section" + (100 + i), "x", "1");
+                }
+            }
+            Assert.Equal(31, ini.IniGetSections().Count);
+            Assert.Equal(keys, ini.IniGetSectionKeys("A"));
+        }
+
+        [Fact]
+        public void GetSectionsAndKeys_KeepNonAsciiNames()
+        {
+            IniFile ini = NewIni();
+            ini.IniWriteValue("Größe", "Höhe", "1");
+            string section = ini.IniGetSections()[0];
+            string key = ini.IniGetSectionKeys(section)[0];
+            Assert.Equal(new[] { "Größe", "Höhe", "1" }, new[] { section, key, ini.IniReadValue(section, key) });
+        }
     }
 }
