@@ -63,7 +63,7 @@ namespace PelreNia.SystemIO
         {
             // Values are read into a 255-character buffer, so longer values come back cut short.
             StringBuilder temp = new StringBuilder(255);
-            uint res = IniFile.GetPrivateProfileString(section, key, defaultValue, temp, (uint)temp.Capacity, path);
+            IniFile.GetPrivateProfileString(section, key, defaultValue, temp, (uint)temp.Capacity, path);
             // Leading and trailing whitespace is removed from the value.
             return temp.ToString().Trim();
         }
